@@ -29,8 +29,9 @@ namespace TTFA.CommonClass.Tests
 		[Fact]
 		public void ListViewIconsFollowTheTypeOfFile()
 		{
-			Assert.Equal(ListViewIcon("/tmp/a.jpg"), ListViewIcon("/x/b.JPG"));
-			Assert.NotEqual(ListViewIcon("/tmp/a.jpg"), ListViewIcon("/tmp/a.png"));
+			int jpg = ListViewIcon("/tmp/a.jpg");
+			Assert.Equal(jpg, ListViewIcon("/x/b.JPG"));
+			Assert.NotEqual(jpg, ListViewIcon("/tmp/a.png"));
 
 			LVITEM drives = new LVITEM(), desktop = new LVITEM();
 			WrittenListener listener = new WrittenListener();
@@ -41,7 +42,7 @@ namespace TTFA.CommonClass.Tests
 			Assert.Equal("", listener.Written);
 			Assert.Equal(ListViewItemFlags.LVIF_IMAGE, drives.mask);
 			Assert.NotEqual(drives.iImage, desktop.iImage);
-			Assert.NotEqual(ListViewIcon("/tmp/a.jpg"), drives.iImage);
+			Assert.NotEqual(jpg, drives.iImage);
 			using(ListView listView = new ListView())
 				StaticFunctions.SetListViewItem(listView,ref drives);
 		}
