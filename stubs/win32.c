@@ -22,6 +22,9 @@ enum { FO_MOVE = 1, FO_COPY, FO_DELETE, FO_RENAME };
 /* システムイメージリストの代わり: ファイルの種類ごとに一つの番号 */
 static char **types;
 static int typeCount;
+/* アイコンハンドルは空いている一番小さい番号 */
+static char *icons;
+static int iconCount;
 
 void *SHGetFileInfo(const char *path, unsigned attributes, SHFILEINFO *info, unsigned size, unsigned flags)
 {
@@ -44,14 +47,27 @@ void *SHGetFileInfo(const char *path, unsigned attributes, SHFILEINFO *info, uns
 		types = realloc(types, (typeCount + 1) * sizeof(char *));
 		types[typeCount++] = strdup(type);
 	}
-	info->hIcon = (flags & SHGFI_ICON) ? malloc(1) : NULL;
+	info->hIcon = NULL;
+	if (flags & SHGFI_ICON)
+	{
+		int i = 0;
+		while (i < iconCount && icons[i])
+			i++;
+		if (i == iconCount)
+			icons = realloc(icons, ++iconCount);
+		icons[i] = 1;
+		info->hIcon = (void *)(long)(i + 1);
+	}
 	return (void *)1;
 }
 
 int DestroyIcon(void *icon)
 {
-	free(icon);
-	return icon != NULL;
+	long i = (long)icon - 1;
+	if (i < 0 || i >= iconCount || !icons[i])
+		return 0;
+	icons[i] = 0;
+	return 1;
 }
 
 /* PIDLはフォルダーの番号を持つメモリ */

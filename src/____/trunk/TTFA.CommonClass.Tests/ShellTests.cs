@@ -51,12 +51,17 @@ namespace TTFA.CommonClass.Tests
 		public void TreeViewIconsSetImageAndSelectedImage()
 		{
 			TVITEM file = new TVITEM(), folder = new TVITEM();
-			Assert.NotEqual(IntPtr.Zero, StaticFunctions.GetTreeViewItemIcon(ref file,"/tmp/a.txt"));
+			LVITEM drives = new LVITEM();
+			IntPtr icon = StaticFunctions.GetTreeViewItemIcon(ref file,"/tmp/a.txt");
+			Assert.NotEqual(IntPtr.Zero, icon);
 			StaticFunctions.GetTreeViewItemIcon(IntPtr.Zero,ref folder,ShellSpecialFolder.CSIDL_DRIVES);
+			StaticFunctions.GetListViewItemIcon(IntPtr.Zero,ref drives,ShellSpecialFolder.CSIDL_DRIVES);
 			Assert.Equal(new int[] {2 | 32,2 | 32}, new int[] {file.mask,folder.mask});
 			Assert.Equal(new int[] {ListViewIcon("/tmp/b.TXT"),file.iImage}, new int[] {file.iImage,file.iSelectedImage});
 			Assert.Equal(folder.iImage, folder.iSelectedImage);
 			Assert.NotEqual(file.iImage, folder.iImage);
+			//アイコンがどれも破棄されていれば、同じハンドルが空いている
+			Assert.Equal(icon, StaticFunctions.GetTreeViewItemIcon(ref file,"/tmp/a.txt"));
 		}
 
 		[Fact]

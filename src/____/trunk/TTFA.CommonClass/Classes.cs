@@ -184,6 +184,7 @@ namespace TTFA.CommonClass
 				Marshal.SizeOf(typeof(SHFILEINFO)),
 				ShellFileInfoFlags.SHGFI_ICON | ShellFileInfoFlags.SHGFI_USEFILEATTRIBUTES);
 			item.iImage = shfileInfo.iIcon;
+			WindowsAPI.DestroyIcon(shfileInfo.hIcon);
 		}
 
 		//WinForms用
@@ -210,6 +211,7 @@ namespace TTFA.CommonClass
 			WindowsAPI.SHGetFileInfo(pIDL,0,ref shfileInfo,
 				Marshal.SizeOf(typeof(SHFILEINFO)),flg);
 			item.iImage = shfileInfo.iIcon;
+			WindowsAPI.DestroyIcon(shfileInfo.hIcon);
 			//PIDLを開放
 			SHFreeMalloc(pIDL);
 		}
@@ -238,6 +240,7 @@ namespace TTFA.CommonClass
 				Marshal.SizeOf(typeof(SHFILEINFO)),flg);
 			item.iSelectedImage = shfileInfo.iIcon;
 			item.iImage         = shfileInfo.iIcon;
+			WindowsAPI.DestroyIcon(shfileInfo.hIcon);
 			//PIDLを開放
 			SHFreeMalloc(pIDL);
 		}
@@ -313,7 +316,7 @@ namespace TTFA.CommonClass
 			//コピー先
 			shfos.wfunc = (int)flag;
 			shfos.pfrom = Marshal.StringToCoTaskMemAnsi(fromString);
-			shfos.pto   = Marshal.StringToCoTaskMemAnsi(toString);
+			shfos.pto   = Marshal.StringToCoTaskMemAnsi(toString + '\0');
 			WindowsAPI.SHFileOperation(ref shfos);
 
 			Marshal.FreeCoTaskMem(shfos.pfrom);
