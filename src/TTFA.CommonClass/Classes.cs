@@ -163,12 +163,12 @@ namespace TTFA.CommonClass
 			double ratio2 = (double)width1/(double)height1;
 			if(ratio1 >= ratio2)
 			{  
-				getHeight = (int)height2;
+				getHeight = height2;
 				getWidth  = (int)(width1/((double)height1/height2));
 			}
 			else
 			{
-				getWidth = (int)width2;
+				getWidth = width2;
 				getHeight = (int)(height1/((double)width1/width2));
 			}
 		}
@@ -180,7 +180,7 @@ namespace TTFA.CommonClass
 			//リストビューのイメージリスト取得指定
 			item.mask = ListViewItemFlags.LVIF_IMAGE;
 			//ICON,小アイコン
-			IntPtr ret = WindowsAPI.SHGetFileInfo(filePath,0,ref shfileInfo,
+			WindowsAPI.SHGetFileInfo(filePath,0,ref shfileInfo,
 				Marshal.SizeOf(typeof(SHFILEINFO)),
 				ShellFileInfoFlags.SHGFI_ICON | ShellFileInfoFlags.SHGFI_USEFILEATTRIBUTES);
 			item.iImage = shfileInfo.iIcon;
@@ -251,7 +251,7 @@ namespace TTFA.CommonClass
 			//リストビューのイメージリスト取得指定
 				item.mask = 2 | 32;
 			//ICON,小アイコン
-			IntPtr ret = WindowsAPI.SHGetFileInfo(filePath,0,ref shfileInfo,
+			WindowsAPI.SHGetFileInfo(filePath,0,ref shfileInfo,
 				Marshal.SizeOf(typeof(SHFILEINFO)),
 				ShellFileInfoFlags.SHGFI_ICON | 
 				ShellFileInfoFlags.SHGFI_USEFILEATTRIBUTES);
@@ -273,7 +273,7 @@ namespace TTFA.CommonClass
 			{
 				//shell32.dllが使用したメモリを開放
 				WindowsAPI.SHGetMalloc(ref malloc);
-				Debug.Assert(!(malloc == null));
+				Debug.Assert(malloc != null);
 				malloc.Free(handle);
 				Marshal.ReleaseComObject(malloc);
 			}
@@ -287,7 +287,7 @@ namespace TTFA.CommonClass
 		//リストビューのアイコンを取得
 		public static void SetListViewItem(ListView listView,ref LVITEM item)
 		{
-			int ret = WindowsAPI.SendMessage(listView.Handle,
+			WindowsAPI.SendMessage(listView.Handle,
 				(int)ListViewMessages.LVM_SETITEMA,0,ref item);
 		}
 
@@ -330,9 +330,7 @@ namespace TTFA.CommonClass
         /// <returns></returns>
         public static string GetZipStringConv(string path)
         {
-            string convPath = path;
-            convPath = convPath.Replace("[", "\\[");
-            return convPath;
+            return path.Replace("[", "\\[");
         }	
 	}
 }
